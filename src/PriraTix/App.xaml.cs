@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace PriraTix
+{
+    public partial class App : Application
+    {
+    }
+}
