@@ -8,7 +8,8 @@ using System.Windows;
 using System.Reflection;
 using System.Windows.Input;
 using System.Net.NetworkInformation;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
+using H.NotifyIcon.Core;
 using Microsoft.Win32;
 using System.Net;
 namespace PriraTix
@@ -154,7 +155,7 @@ namespace PriraTix
             string title = "Network Availability Changed";
             string text = "Connected to AFITCIS";
 
-            tbNotifyIcon.ShowBalloonTip(title, text, BalloonIcon.Info);
+            tbNotifyIcon.ShowNotification(title, text, NotificationIcon.Info);
         }
 
         private void SetStartup(object sender, RoutedEventArgs e)
