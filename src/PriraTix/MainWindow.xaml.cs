@@ -24,7 +24,7 @@ namespace PriraTix
         public MainWindow()
         {
             InitializeComponent();
-            string ret = GetSSID();
+            GetSSID();
             NetworkChange.NetworkAddressChanged += new
              NetworkAddressChangedEventHandler(MyNetAvailabilityChanged);
             RegistryKey rk = Registry.CurrentUser.OpenSubKey
@@ -89,10 +89,9 @@ namespace PriraTix
 
             try
             {
-                response = response ?? await client.PostAsync("https://1.1.1.2/login.html", content);
-                var responseString = await response.Content.ReadAsStringAsync();
-                bool isOk = response.ReasonPhrase.ToUpper().Contains("OK");
-                return isOk;
+                response = await client.PostAsync("https://1.1.1.2/login.html", content);
+                await response.Content.ReadAsStringAsync();
+                return response.ReasonPhrase.ToUpper().Contains("OK");
             }
             catch (Exception e)
             {
