@@ -26,7 +26,7 @@ namespace PriraTix
             InitializeComponent();
             GetSSID();
             NetworkChange.NetworkAddressChanged += new
-             NetworkAddressChangedEventHandler(MyNetAvailabilityChanged);
+             NetworkAddressChangedEventHandler(OnNetworkAddressChanged);
             RegistryKey rk = Registry.CurrentUser.OpenSubKey
                 ("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", true);
 
@@ -49,7 +49,7 @@ namespace PriraTix
             AttemptConnection();
         }
 
-        void MyNetAvailabilityChanged(object sender, EventArgs e)
+        void OnNetworkAddressChanged(object sender, EventArgs e)
         {
             AttemptConnection();
         }
