@@ -109,19 +109,19 @@ namespace PriraTix
 
         public string GetSSID()
         {
-            Process compute = new Process();
-            compute.StartInfo = new ProcessStartInfo()
+            Process netsh = new Process();
+            netsh.StartInfo = new ProcessStartInfo()
             {
                 CreateNoWindow = true,
                 WindowStyle = ProcessWindowStyle.Hidden
             };
-            compute.StartInfo.FileName = "netsh.exe";
-            compute.StartInfo.Arguments = "wlan show interfaces";
-            compute.StartInfo.UseShellExecute = false;
-            compute.StartInfo.RedirectStandardOutput = true;
-            compute.Start();
+            netsh.StartInfo.FileName = "netsh.exe";
+            netsh.StartInfo.Arguments = "wlan show interfaces";
+            netsh.StartInfo.UseShellExecute = false;
+            netsh.StartInfo.RedirectStandardOutput = true;
+            netsh.Start();
 
-            string response = compute.StandardOutput.ReadToEnd();
+            string response = netsh.StandardOutput.ReadToEnd();
             string ssid = string.Empty;
 
             if (response.Contains("SSID"))
